@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Reactive.Disposables;
 using Autofac;
 using LazyCache;
+using Plugin.App.Wpf.ViewModels;
 using Plugin.Sdk.Interfaces;
+using Plugin.Sdk.Wpf.Extensions;
 using Module = Autofac.Module;
 
 namespace Plugin
@@ -25,7 +27,11 @@ namespace Plugin
         }
 
         /// <inheritdoc />
-        public void Run(IContainer container, CompositeDisposable subscription) { }
+        public void Run(IContainer container, CompositeDisposable subscription)
+        {
+            subscription.Add(container.Resolve<Resto.Front.Api.IOperationService>()
+                .AddButtonToPluginsMenu("Настройки плагина", viewManager => container.ShowScreen<ExampleConfiguratorViewModel>(viewManager)));
+        }
 
         /// <inheritdoc />
         public void Stop(IContainer container) { }
