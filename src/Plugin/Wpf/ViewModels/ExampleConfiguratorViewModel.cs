@@ -48,16 +48,15 @@ namespace Plugin.App.Wpf.ViewModels
             LoadConfigCommand = ReactiveCommand.CreateFromObservable(LoadConfig);
             SaveConfigCommand = ReactiveCommand.CreateFromObservable(SaveConfig);
             
-            var disposable = new CompositeDisposable();
-            disposable.Add(LoadConfigCommand.ThrownExceptions.Subscribe(ex =>
+            _disposables = new CompositeDisposable();
+            _disposables.Add(LoadConfigCommand.ThrownExceptions.Subscribe(ex =>
             {
                 _logger.Error(ex, ex.Message);
             }));
-            disposable.Add(SaveConfigCommand.ThrownExceptions.Subscribe(ex =>
+            _disposables.Add(SaveConfigCommand.ThrownExceptions.Subscribe(ex =>
             {
                 _logger.Error(ex, ex.Message);
             }));
-            _disposables = disposable;
         }
 
         /// <summary>
@@ -143,7 +142,6 @@ namespace Plugin.App.Wpf.ViewModels
         /// </summary>
         public IObservable<Unit> LoadConfig()
         {
-            var scheduler = RxApp.MainThreadScheduler;
             return Observable.Start(() =>
                 {
                     _config = _configurationService.Get();
@@ -154,7 +152,7 @@ namespace Plugin.App.Wpf.ViewModels
                     CheckFirst = _config.CheckFirst;
                     CheckSecond = _config.CheckSecond;
                     DarkMode = _config.DarkMode;
-                }, scheduler);
+                }, RxApp.MainThreadScheduler);
         }
 
         /// <summary>
@@ -163,7 +161,6 @@ namespace Plugin.App.Wpf.ViewModels
         /// </summary>
         public IObservable<Unit> SaveConfig()
         {
-            var scheduler = RxApp.MainThreadScheduler;
             return Observable.StartAsync(() =>
                 System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
@@ -187,7 +184,7 @@ namespace Plugin.App.Wpf.ViewModels
                         Dispatcher.Invoke(() => _dialogService.ShowNotification("Ошибка",
                             "Для сохранения данных необходимо использовать пин код пользователя с правами администратора.", "Назад"));
                     }
-                }), scheduler);
+                }), RxApp.MainThreadScheduler);
         }
     }
 }

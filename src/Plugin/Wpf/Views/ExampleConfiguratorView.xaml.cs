@@ -29,8 +29,7 @@ namespace Plugin.App.Wpf.Views
 
             this.WhenActivated(OnActivation);
             
-            var resolver = Locator.Current;
-            resolver?.GetService<ResourceService>()?.SetTheme(Resources);
+            Locator.Current?.GetService<ResourceService>()?.SetTheme(Resources);
         }
         
         /// <summary>
